@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Line : MonoBehaviour {
+
+    public Vector3 p0;
+    public Vector3 p1;
+}
