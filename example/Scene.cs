@@ -19,7 +19,7 @@ public class Scene
 		Box("check1", 2, new Vector3(0, 10, 600), new Vector3(400, 40, 2), "check1").gameObject.AddComponent<trigger>();
 		Box("check2", 2, new Vector3(0, 10, 1200), new Vector3(400, 40, 2), "check2").gameObject.AddComponent<trigger>();
 		Box("wall", 0, new Vector3(-21, 50, 600), new Vector3(2, 100, 1000));
-		Box("deathZone", 2, new Vector3(0, 40, 1900), new Vector3(440, 120, 4440), "Untagged").gameObject.AddComponent<deathZone>();
+		Box("deathZone", 2, new Vector3(0, 50, 2000), new Vector3(800, 200, 4800), "Untagged").gameObject.AddComponent<deathZone>();
 
 		GameObject HUD = new GameObject("HUD");
 		speedText = Text("speedText", HUD.transform);
