@@ -79,12 +79,18 @@ public static class Program
 			"audio paused " + AudioListener.pause,
 			"music " + (music.isPlaying ? "playing" : "stopped") + (music.mute ? " muted" : "") + " pitch " + music.pitch.ToString("F3"),
 			"engine pitch " + sources[0].pitch.ToString("F2"),
-			"thruster (" + ship.thruster.color.r.ToString("F1") + "," + ship.thruster.color.g.ToString("F1") + "," + ship.thruster.color.b.ToString("F1") + ") range " + ship.thruster.range.ToString("F2"),
+			"thruster " + Show(ship.thruster),
+			"halo " + Show(GameObject.Find("halo").GetComponent<Light>()),
 			"trail " + trail.startWidth.ToString("F2") + "/" + trail.endWidth.ToString("F2"),
 			"camera " + Show(camera.position) + " fov " + scene.mainCamera.fieldOfView.ToString("F1") + " copy " + scene.secondCamera.fieldOfView.ToString("F1"),
 			"sparks " + (ship.sparks.enableEmission ? "on" : "off") + " slide " + (ship.GetComponent<ParticleSystem>().enableEmission ? "on" : "off") + " boost " + ship.boostParticles.emissionRate.ToString("F0"),
 			"outline " + (ship.outline.GetComponent<Renderer>().enabled ? "on" : "off"),
 			"font " + scene.resetText.fontSize);
+	}
+
+	static string Show(Light light)
+	{
+		return "(" + light.color.r.ToString("F1") + "," + light.color.g.ToString("F1") + "," + light.color.b.ToString("F1") + ") range " + light.range.ToString("F2");
 	}
 
 	static string Show(Vector3 v)
