@@ -93,11 +93,11 @@ namespace UnityEngine
 			foreach (Collider box in Engine.All<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
 			{
 				float enter = 0, exit = maxDistance;
-				Vector3 normal = Vector3.zero;
+				Vector3 normal = Vector3.zero, boxLow = box.min, boxHigh = box.max;
 				bool inside = true;
 				for (int axis = 0; axis < 3; axis++)
 				{
-					float from = Axis(origin, axis), step = Axis(ray, axis), low = Axis(box.min, axis), high = Axis(box.max, axis);
+					float from = Axis(origin, axis), step = Axis(ray, axis), low = Axis(boxLow, axis), high = Axis(boxHigh, axis);
 					inside &= from > low && from < high;
 					if (step == 0)
 					{
