@@ -40,8 +40,6 @@ public static class Program
 		}
 		else
 		{
-			Engine.held.Clear();
-			Engine.axes.Clear();
 			foreach (string input in (words.Length > 1 ? words[1] : "").Split(',').Select(i => i.Trim()).Where(i => i.Length > 0))
 			{
 				string[] axis = input.Split('=');
