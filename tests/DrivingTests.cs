@@ -91,7 +91,7 @@ public class DrivingTests : GameTest
 		Type("250 Accelerate", "250 Brake", "60 hor=0.3", "50", "300 Accelerate");
 		Assert.True(Sources()[2].isPlaying);
 		Assert.DoesNotContain("0 0:00:000 last", scene.timeText.text);
-		Assert.Equal(scene.timeText.text.Split('\n')[1].Replace("last", "best"), scene.timeText.text.Split('\n')[0]);
+		Assert.Equal(TimeLine(1).Replace("last", "best"), TimeLine(0));
 	}
 
 	[Fact]
