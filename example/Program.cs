@@ -78,7 +78,7 @@ public static class Program
 			"music " + (music.isPlaying ? "playing" : "stopped") + (music.mute ? " muted" : "") + " pitch " + music.pitch.ToString("F3"),
 			"engine pitch " + sources[0].pitch.ToString("F2"),
 			"thruster " + Show(ship.thruster),
-			"halo " + Show(GameObject.Find("halo").GetComponent<Light>()),
+			"halo " + Show(GameObject.Find("halo").GetComponent<Light>()) + " flare " + GameObject.Find("halo").GetComponent<LensFlare>().brightness.ToString("F2"),
 			"trail " + trail.startWidth.ToString("F2") + "/" + trail.endWidth.ToString("F2"),
 			"camera " + Show(camera.position) + " fov " + scene.mainCamera.fieldOfView.ToString("F1") + " copy " + scene.secondCamera.fieldOfView.ToString("F1"),
 			"sparks " + (ship.sparks.enableEmission ? "on" : "off") + " slide " + (ship.GetComponent<ParticleSystem>().enableEmission ? "on" : "off") + " boost " + ship.boostParticles.emissionRate.ToString("F0"),

@@ -40,6 +40,7 @@ public class EffectsTests : GameTest
 		Assert.Equal(thruster.color, halo.color);
 		Assert.InRange(halo.range, (thruster.range - .6f) * 1.5f, (thruster.range - .6f) * 2f);
 		Assert.Equal(thruster.color, GameObject.Find("halo").GetComponent<LensFlare>().color);
+		Assert.True(GameObject.Find("halo").GetComponent<LensFlare>().brightness > 0);
 		Assert.Equal(thruster.color, GameObject.Find("thrustTrail").GetComponent<ParticleAnimator>().colorAnimation[0]);
 	}
 

@@ -18,7 +18,7 @@ public class thrustHalo : MonoBehaviour {
 		
 		//update lensflare effect with same color
 		GetComponent<LensFlare>().color = thruster.color;
-		GetComponent<LensFlare>().brightness = transform.GetComponent<Light>().range / Mathf.Pow(2f,1024f);
+		GetComponent<LensFlare>().brightness = transform.GetComponent<Light>().range / 2f;
 		float dist = Mathf.Sqrt(Vector3.Distance(transform.position, Camera.main.transform.position));
 		GetComponent<LensFlare>().brightness = GetComponent<LensFlare>().brightness / dist;
 	}
