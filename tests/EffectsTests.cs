@@ -23,6 +23,13 @@ public class EffectsTests : GameTest
 		Assert.True(Music().mute);
 		Type("2 Music");
 		Assert.False(Music().mute);
+		// a press counts once: kept over a paused frame, used by one of two physics steps in a frame
+		Type("1 Start", "1 Music", "1 Cancel", "1");
+		Assert.True(Music().mute);
+		Type("1 Music");
+		Engine.SendAll("FixedUpdate");
+		Engine.SendAll("FixedUpdate");
+		Assert.False(Music().mute);
 		Type("2 Boost", "1");
 		Assert.True(trail.material.colors["_TintColor"].r > 1);
 

@@ -100,31 +100,32 @@ public class machine : MonoBehaviour
 		Reset();
 	}
 
+	// presses are kept until the next physics step uses them, as a frame may run none or several
 	void GetInputs()
 	{
 		// Accelerator pressed
 		accelerating = Input.GetButton("Accelerate");
 		
 		// Accelerator released
-		switchingOn = Input.GetButtonUp("Accelerate");
+		switchingOn |= Input.GetButtonUp("Accelerate");
 		
 		// Brake pressed
 		deccelerating = Input.GetButton("Brake");
 		
 		// Brake just pressed
-		switchingOff = Input.GetButtonDown("Brake");
+		switchingOff |= Input.GetButtonDown("Brake");
 		
 		// Boost pressed, can be hold down
 		boosting = Input.GetButton("Boost");
 
 		// Lean Left pressed
-		dashLeft = Input.GetButtonDown("Lean Left");
+		dashLeft |= Input.GetButtonDown("Lean Left");
 		
 		// Lean Left held
 		leanLeft = Input.GetButton("Lean Left") && !dashLeft;
 		
 		// Lean Right pressed
-		dashRight = Input.GetButtonDown("Lean Right");
+		dashRight |= Input.GetButtonDown("Lean Right");
 		
 		// Lean Right held
 		leanRight = Input.GetButton("Lean Right") && !dashRight;
@@ -136,10 +137,10 @@ public class machine : MonoBehaviour
 		pitching = Input.GetAxis("vert");
 	
 		// Start game and respawn machine 
-		start = Input.GetButtonDown("Start");
+		start |= Input.GetButtonDown("Start");
 		
 		// mute music if it is on, and unmute if it is off
-		music = Input.GetButtonDown("Music");
+		music |= Input.GetButtonDown("Music");
 
 
 	}
@@ -274,6 +275,7 @@ public class machine : MonoBehaviour
 		if (title) {
 			Reset();
 			UpdateGUI();
+			start = music = switchingOn = switchingOff = dashLeft = dashRight = false;
 			return;
 		} else {
 
@@ -290,6 +292,7 @@ public class machine : MonoBehaviour
 				cam.GetComponent<cameraControl>().PanUp();
 				cam.GetComponent<cameraControl>().LookAt(transform.position, Vector3.up);
 				audioSource[2].volume = Mathf.Lerp(audioSource[2].volume, 0.0f, Time.deltaTime);
+				start = music = switchingOn = switchingOff = dashLeft = dashRight = false;
 				return;
 			} 
 
@@ -610,6 +613,7 @@ public class machine : MonoBehaviour
 				this.GetComponent<AudioSource>().PlayOneShot(impact); // sound a clank when not hitting the hover layer
 		}
 
+		start = music = switchingOn = switchingOff = dashLeft = dashRight = false;
 	}
 
 	void OnCollisionExit()
