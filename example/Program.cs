@@ -63,6 +63,7 @@ public static class Program
 		TrailRenderer trail = ship.GetComponent<TrailRenderer>();
 		GameObject selected = EventSystem.current.currentSelectedGameObject;
 		Transform camera = scene.mainCamera.transform;
+		GameObject halo = GameObject.Find("halo");
 		return string.Join(" | ",
 			"t " + Time.time.ToString("F2"),
 			"ship " + Show(ship.transform.position),
@@ -78,7 +79,7 @@ public static class Program
 			"music " + (music.isPlaying ? "playing" : "stopped") + (music.mute ? " muted" : "") + " pitch " + music.pitch.ToString("F3"),
 			"engine pitch " + sources[0].pitch.ToString("F2"),
 			"thruster " + Show(ship.thruster),
-			"halo " + Show(GameObject.Find("halo").GetComponent<Light>()) + " flare " + GameObject.Find("halo").GetComponent<LensFlare>().brightness.ToString("F2"),
+			"halo " + Show(halo.GetComponent<Light>()) + " flare " + halo.GetComponent<LensFlare>().brightness.ToString("F2"),
 			"trail " + trail.startWidth.ToString("F2") + "/" + trail.endWidth.ToString("F2"),
 			"camera " + Show(camera.position) + " fov " + scene.mainCamera.fieldOfView.ToString("F1") + " copy " + scene.secondCamera.fieldOfView.ToString("F1"),
 			"sparks " + (ship.sparks.enableEmission ? "on" : "off") + " slide " + (ship.GetComponent<ParticleSystem>().enableEmission ? "on" : "off") + " boost " + ship.boostParticles.emissionRate.ToString("F0"),
