@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class cameraControl : MonoBehaviour {
 		
-	public cameraControl()
-	{
-	}
-
   	public void Attach(GameObject obj) 
 	{
 		transform.parent = obj.transform;
